@@ -10,9 +10,9 @@ namespace UnityEngine
         public Vector3 extents;
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
-        public virtual Bounds bounds => new Bounds { center = transform.position };
+        public abstract Bounds bounds { get; }
     }
 
     public class BoxCollider : Collider
