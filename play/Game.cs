@@ -108,14 +108,14 @@ public static class Game
                 Vector3 at = unit.tileOn_.transform.position;
                 cells[((int)at.x, (int)at.z)] = unit is CharacterNPC npc ? (char)('A' + npc.enemyId - 1) : unit.tag.Last();
             }
-            int left = cells.Keys.Min(c => c.Item1), right = cells.Keys.Max(c => c.Item1);
+            int left = cells.Keys.Min(c => c.Item1), right = cells.Keys.Max(c => c.Item1), bottom = cells.Keys.Min(c => c.Item2);
             screen.Append("    ");
             for (int x = left; x <= right; x++)
             {
                 screen.Append(x % 10);
             }
             screen.AppendLine();
-            for (int z = cells.Keys.Max(c => c.Item2); z >= cells.Keys.Min(c => c.Item2); z--)
+            for (int z = cells.Keys.Max(c => c.Item2); z >= bottom; z--)
             {
                 screen.Append(z.ToString().PadLeft(3) + " ");
                 for (int x = left; x <= right; x++)

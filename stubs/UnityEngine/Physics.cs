@@ -82,8 +82,11 @@ namespace UnityEngine
         // every collider whose box overlaps the box around center
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
         {
-            return Colliders().Where(collider => Enumerable.Range(0, 3).All(axis =>
-                System.Math.Abs(collider.bounds.center[axis] - center[axis]) < collider.bounds.extents[axis] + halfExtents[axis])).ToArray();
+            return Colliders().Where(collider =>
+            {
+                Bounds box = collider.bounds;
+                return Enumerable.Range(0, 3).All(axis => System.Math.Abs(box.center[axis] - center[axis]) < box.extents[axis] + halfExtents[axis]);
+            }).ToArray();
         }
     }
 
