@@ -290,7 +290,7 @@ public class Character : MonoBehaviour
             if (attackTarget_ != null) // if the attackTarget is not null
             {
                 attackTarget_.TakeDamage(this);
-                transform.forward = -attackTarget_.transform.position;
+                transform.forward = attackTarget_.transform.position - transform.position;
                 animator.SetTrigger(ATTACK_TRIGGER);
                 // The attack state is cleared after the strike, so a queued attack hits only once.
                 isAttacking_ = false;
@@ -302,7 +302,7 @@ public class Character : MonoBehaviour
     // taking damage and triggering animation from attack
     public void TakeDamage(Character attacker)
     {
-        transform.forward = -attacker.transform.position; // make the character reverse to the enemy, due to hit animation
+        transform.forward = transform.position - attacker.transform.position; // make the character reverse to the enemy, due to hit animation
 
         HealthSystem healthSystem = GetComponent<HealthSystem>();
 

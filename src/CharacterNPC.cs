@@ -147,7 +147,7 @@ public class CharacterNPC : Character
                     {
                         adjTile.parent_ = queueTile;
                         adjTile.weight_ = totalWeightTemp;
-                        adjTile.totalWeight_ = adjTile.weight_ + adjTile.totalWeight_;
+                        adjTile.totalWeight_ = adjTile.weight_ + Vector3.Distance(adjTile.transform.position, target.transform.position);
                     }
                 }
                 else // if the tile is not in queue
@@ -166,6 +166,9 @@ public class CharacterNPC : Character
         }
 
         Debug.Log("Path not found");
+        // With no path the enemy stays on its tile, and that walk ends its turn.
+        actualTargetTile_ = tileOn_;
+        MoveToTile(actualTargetTile_);
     }
 
     // find the endpoint position the character can reach this turn; the path is followed back from the target,

@@ -127,6 +127,11 @@ public class JobTests
         Assert.Equal(80f / 90f, Enemy(2).GetComponentInChildren<Image>().fillAmount);
         Assert.Contains("Health before attack: AI(Clone) 90", log);
         Assert.Contains("Health after attack: AI(Clone) 80", log);
+        // enemy 2 strikes back last: it turns to Player2, and Player2 turns its back on it
+        Vector3 away = Player(2).transform.position - Enemy(2).transform.position;
+        Assert.Equal(95, Health(Player(2)));
+        Assert.Equal(away, Enemy(2).transform.forward);
+        Assert.Equal(away, Player(2).transform.forward);
     }
 
     [Fact]
@@ -144,6 +149,13 @@ public class JobTests
         Assert.Equal(2, Math.Abs(x - 11) + Math.Abs(z - 9));
         Assert.Equal(3, Math.Abs(x - 10) + Math.Abs(z - 5));
         Assert.Equal(100, Health(Player(2)));
+
+        // Player2 and enemy 1 wall Player1 into its corner: enemy 2 finds no way, stays, and the turn goes on
+        Game.Load(2);
+        string log = Play("click 7 5", "click 9 5", "click 6 6", "click 5 5", "click 5 6", "click 5 7", "click 5 5", "click 8 5", "click 6 5", "click 5 6");
+        Assert.Contains("Path not found", log);
+        Assert.Equal((7f, 5f), At(Enemy(2)));
+        Assert.True(Player(1).turn_);
     }
 
     [Fact]
