@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The jobs J1-J12 of the design, played through the scenes that play builds. The engine's state
+// The jobs of the design, played through the scenes that play builds. The engine's state
 // is global: the tests of this one class run one at a time, each from a freshly loaded scene.
 public class JobTests
 {
@@ -42,7 +42,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_BattleStartsWithBoardUnitsAndBars()
+    public void BattleStartsWithBoardUnitsAndBars()
     {
         Game.Load(2);
         Tile[] tiles = Object.FindObjectsOfType<Tile>();
@@ -57,7 +57,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_TeamsTakeTurnsInSpawnOrderAndTheCounterRises()
+    public void TeamsTakeTurnsInSpawnOrderAndTheCounterRises()
     {
         Game.Load(2);
         Assert.True(Player(1).turn_);
@@ -83,7 +83,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_PlayerReachesFiveStepsAroundUnitsAndWalksThere()
+    public void PlayerReachesFiveStepsAroundUnitsAndWalksThere()
     {
         Game.Load(2);
         Assert.Equal(Color.magenta, Colour(10, 5));
@@ -112,7 +112,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_PlayerWalksBesideAnEnemyAndStrikes()
+    public void PlayerWalksBesideAnEnemyAndStrikes()
     {
         Game.Load(2);
         // enemy 2 has no tile beside it within Player1's reach
@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_EnemiesGoForTheNearestPlayerTwoTilesAtMostAndStrikeBesideIt()
+    public void EnemiesGoForTheNearestPlayerTwoTilesAtMostAndStrikeBesideIt()
     {
         Game.Load(2);
         // Player1 strikes enemy 1 where it stands, Player2 steps right; then the enemies act
@@ -159,7 +159,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_DeathFreesTheTileAndEndsTheBattle()
+    public void DeathFreesTheTileAndEndsTheBattle()
     {
         Game.Load(2);
         Play("key 4", "key 4");
@@ -185,7 +185,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_DebugKeysHurtTheirUnits()
+    public void DebugKeysHurtTheirUnits()
     {
         Game.Load(2);
         Play("key 1", "key 2", "key 3", "key 4");
@@ -194,7 +194,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_CameraTurnsAQuarterEachWay()
+    public void CameraTurnsAQuarterEachWay()
     {
         Game.Load(2);
         Play("press TacticsCamera.RotateLeft");
@@ -204,7 +204,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_SceneButtonsLoadTheirScenes()
+    public void SceneButtonsLoadTheirScenes()
     {
         Game.Load(0);
         Play("press MySceneManager.StartGame");
@@ -222,7 +222,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_StoryShowsOneTextAtATimeThenLoadsBattle()
+    public void StoryShowsOneTextAtATimeThenLoadsBattle()
     {
         Game.Load(0);
         Play("press MySceneManager.StartGame");
@@ -237,7 +237,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_OneMusicObjectLivesOnThroughLoads()
+    public void OneMusicObjectLivesOnThroughLoads()
     {
         Game.Load(0);
         MySceneManager first = MySceneManager.instance_;
@@ -248,7 +248,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_HoverLogsTheTileAndTheUnit()
+    public void HoverLogsTheTileAndTheUnit()
     {
         Game.Load(2);
         string overUnit = Play("hover 10 5");
