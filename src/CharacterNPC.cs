@@ -10,7 +10,7 @@ using UnityEngine.Assertions;
 /// </summary>
 public class CharacterNPC : Character
 {
-    private GameObject targetTile_;
+    private GameObject targetPlayer_;
     public int enemyId;
 
     // Awake is called only in script initialization
@@ -65,7 +65,7 @@ public class CharacterNPC : Character
     // method that implements calling of the pathfinding algorithm
     private void CalculatePath()
     {
-        Tile targetTile = GetTargetTile(targetTile_);
+        Tile targetTile = GetTargetTile(targetPlayer_);
         FindPathAStar(targetTile);
     }
 
@@ -92,7 +92,7 @@ public class CharacterNPC : Character
         }
 
         // This stores the player's GameObject. CalculatePath finds the tile under it by raycast.
-        targetTile_ = nearestTarget;
+        targetPlayer_ = nearestTarget;
     }
 
     // implementation of A* pathfinding algorithm
